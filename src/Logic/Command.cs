@@ -402,7 +402,7 @@ namespace VELLERO.CommunicationGrid.flx.Logic
                                 ao = System.Reflection.Assembly.LoadFrom(System.Configuration.ConfigurationManager.AppSettings[sFuncName]); 
                             } catch {
                                 string sDir = VELLERO.CommunicationGrid.Share.Data.File.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                                sDir = sDir + "\\" + System.Configuration.ConfigurationManager.AppSettings[sFuncName]; 
+                                sDir = sDir + System.IO.Path.DirectorySeparatorChar + System.Configuration.ConfigurationManager.AppSettings[sFuncName]; 
                                 ao = System.Reflection.Assembly.LoadFrom(sDir);
                             }
                             Type[] ot = ao.GetTypes();
