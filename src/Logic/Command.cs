@@ -249,8 +249,8 @@ namespace VELLERO.CommunicationGrid.flx.Logic
 
             else if (IsStylesheet && Stylesheet == "") { eError = flx_error_enum.fMissing_Stylesheet_Name; return bRetVal; }
             else if (IsStylesheet && !VELLERO.CommunicationGrid.Share.Data.File.Exists(Stylesheet)) { eError = flx_error_enum.fStylesheet_Not_Exist; return bRetVal; }
-            if (IsParameter()) {
-                // Numbering starts at 1, so "-p0" is rejected.
+            if (IsParameter() || IsParameter(0)) {
+                // Numbering starts at 1, so "-p0" is rejected, also when it is the only parameter.
                 if (IsParameter(0)) { eError = flx_error_enum.fMin_Parameter_Value; return bRetVal; }
                 // Every number from 1 up to the highest one given must have both a non-empty
                 // parameter and a non-empty value. For example, "-p1 -p3" fails because parameter
@@ -344,9 +344,9 @@ namespace VELLERO.CommunicationGrid.flx.Logic
                         // The name is the text between '@' and the first '('. For "@Now('x')" the
                         // '(' sits at index 4, so Substring(0, 3) of "Now('x')" yields "Now".
                         string sFuncName = sTest.Trim('@').Substring(0, sTest.IndexOf('(') - 1).Trim();
-                        // Trim strips every leading '(' and trailing ')', so "('a'),(b)" becomes
-                        // "'a'),(b". Only the outermost pair is expected to be removed.
-                        string sFuncParms = sTest.Substring(sTest.IndexOf('(')).Trim().Trim(new char[] { '(', ')' });
+                        // Only the outermost pair, the first '(' and the last ')', is removed, so
+                        // "('a'),(b)" becomes "'a'),(b".
+                        string sFuncParms = sTest.Substring(sTest.IndexOf('(') + 1, sTest.LastIndexOf(')') - sTest.IndexOf('(') - 1);
                         // At most 128 arguments are collected; any further ones are silently
                         // ignored by the loop condition below.
                         string[] slParms = new string[128];

@@ -290,6 +290,7 @@ namespace VELLERO.CommunicationGrid.flx.Logic
 		{
 			string sTag="";
 			string sAtt="";
+			XmlTextReader x = null;
 			// Parse the xml
 			try
 			{
@@ -320,7 +321,7 @@ namespace VELLERO.CommunicationGrid.flx.Logic
 					bStylesheet = false;
 
 				// Start walking through the xml structure
-				XmlTextReader x = new XmlTextReader(cmd.Config);
+				x = new XmlTextReader(cmd.Config);
 				// No resolver is set, so external DTDs and entities referenced by the
 				// configuration file are not fetched.
 				x.XmlResolver = null;
@@ -798,6 +799,11 @@ namespace VELLERO.CommunicationGrid.flx.Logic
 				// Only the message of a read or parse failure is kept, and validate is skipped, so
 				// callers get an exception instead of IsError.
 				throw new Exception(e.Message);
+			}
+			finally
+			{
+				// Closes the configuration file on every path, early returns included.
+				if (x != null) x.Close();
 			}
 
 			// Check required

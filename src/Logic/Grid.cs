@@ -170,13 +170,17 @@ namespace VELLERO.CommunicationGrid.flx.Logic
 					// is not yet flushed.
 					w.Close();
 
-					XslCompiledTransform xd = new XslCompiledTransform();
-					xd.Load(configuration.Stylesheet);
-					xd.Transform(sFileName,configuration.Output);
-
-					// Skipped if Load or Transform throws, so a failed transform leaves the temp
-					// file behind.
-					File.Delete(sFileName);
+					try
+					{
+						XslCompiledTransform xd = new XslCompiledTransform();
+						xd.Load(configuration.Stylesheet);
+						xd.Transform(sFileName,configuration.Output);
+					}
+					finally
+					{
+						// Also run when Load or Transform throws, so no temp file is left behind.
+						File.Delete(sFileName);
+					}
 
 				}
 				else
