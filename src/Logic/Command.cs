@@ -68,7 +68,7 @@ namespace VELLERO.CommunicationGrid.flx.Logic
         /// Stays fNo_Error unless one of the checks below fails. Codes 1 to 3 of the base parser
         /// are reported through iErrorNum instead.
         /// </summary>
-        flx_error_enum eError = 0;
+        flx_error_enum eError = flx_error_enum.fNo_Error;
         int iMaxParam = 0;
 
         /// <summary>
@@ -362,12 +362,12 @@ namespace VELLERO.CommunicationGrid.flx.Logic
                                     // the separating comma. A comma inside quotes therefore stays
                                     // part of the argument.
                                     slParms[iParmCount] = recurseString(sFuncParms.Substring(iParmInd), '\'', ref iParmInd);
-                                    string sRemoveFuncParms = recurseString(sFuncParms.Substring(iParmInd), ',', ref iParmInd);
+                                    recurseString(sFuncParms.Substring(iParmInd), ',', ref iParmInd);
                                     iParmCount++;
                                 } else if(sFuncParms[iParmInd] == '"') {
                                     iParmInd++;
                                     slParms[iParmCount] = recurseString(sFuncParms.Substring(iParmInd), '"', ref iParmInd);
-                                    string sRemoveFuncParms = recurseString(sFuncParms.Substring(iParmInd), ',', ref iParmInd);
+                                    recurseString(sFuncParms.Substring(iParmInd), ',', ref iParmInd);
                                     iParmCount++;
                                     //Empty Parameter!
                                 } else if (sFuncParms[iParmInd] == ',') {
